@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Windows.Media;
 using System.ComponentModel;
 using System.Runtime;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace BatteryARM
 {
@@ -2198,6 +2199,41 @@ namespace BatteryARM
             await Task.Run(new Action(ExportExcel));
 
             BtnGetExcel.IsEnabled = true;
+        }
+
+        /// <summary>
+        /// Writes the stored measurements into a new Excel workbook under the table's captions,
+        /// one row per record, then shows Excel. It runs on a pool thread and touches no control.
+        /// </summary>
+        private void ExportExcel()
+        {
+            string[] Head;
+            switch (Service.Language_Get())
+            {
+                case MenuLanguage.GE: Head = new string[] { "№", "Zeit, sek", "Datum", "Gas-Typ", "Uref, V", "T1, °C", "T2, °C", "Rt1", "Rt2" }; break;
+                case MenuLanguage.ENG: Head = new string[] { "№", "Time, sec", "Date", "Gas type", "Uref, V", "T1, °C", "T2, °C", "Rt1", "Rt2" }; break;
+                default: Head = new string[] { "№", "Время, с", "Дата", "Тип газа", "Uоп, В", "T1, °C", "T2, °C", "Rt1", "Rt2" }; break;
+            }
+            Excel.Application ExcelApp = new Excel.Application();
+            Excel.Worksheet Sheet = (Excel.Worksheet)ExcelApp.Workbooks.Add().ActiveSheet;
+            for (int j = 0; j < Head.Length; j++)
+                Sheet.Cells[1, j + 1] = Head[j];
+            for (int n = 1; n <= BatteryData.QNT_SENSER; n++)
+                Sheet.Cells[1, Head.Length + n] = "R" + n.ToString();
+
+            for (int i = 0; i < BatteryData.MeasQnt; i++)
+            {
+                TMeasParam Param = BatteryData.MeasParam_Get(i);
+                object[] Row = { i + 1, Param.Time, Param.Date, Param.TypeGas, Param.Chip_Uref, Param.Chip_T1, Param.Chip_T2, Param.Chip_Rh1, Param.Chip_Rh2,
+                    Param.Chip_R1, Param.Chip_R2, Param.Chip_R3, Param.Chip_R4, Param.Chip_R5, Param.Chip_R6, Param.Chip_R7, Param.Chip_R8,
+                    Param.Chip_R9, Param.Chip_R10, Param.Chip_R11, Param.Chip_R12, Param.Chip_R13, Param.Chip_R14, Param.Chip_R15, Param.Chip_R16,
+                    Param.Chip_R17, Param.Chip_R18, Param.Chip_R19, Param.Chip_R20, Param.Chip_R21, Param.Chip_R22, Param.Chip_R23, Param.Chip_R24,
+                    Param.Chip_R25, Param.Chip_R26, Param.Chip_R27, Param.Chip_R28, Param.Chip_R29, Param.Chip_R30, Param.Chip_R31, Param.Chip_R32,
+                    Param.Chip_R33, Param.Chip_R34, Param.Chip_R35, Param.Chip_R36, Param.Chip_R37, Param.Chip_R38 };
+                for (int j = 0; j < Row.Length; j++)
+                    Sheet.Cells[i + 2, j + 1] = Row[j];
+            }
+            ExcelApp.Visible = true;
         }
 
         /// <summary>
