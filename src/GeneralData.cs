@@ -18,14 +18,13 @@ namespace BatteryARM
         }
         public void Message_Add(string value)     //Добавить текущее состояние программы в сообщения
         {
-            // The 51st call clears the log and drops its own message. Counting then restarts from
-            // zero.
+            // The 51st call clears the log, which then restarts holding that call's message.
             if ((++CountQntMsg) > MAX_QNT_MSG)     //Считаем кол-во сообщения и проверяем границы
             {
                 _Message = "";
-                CountQntMsg = 0;
+                CountQntMsg = 1;
             }
-            else _Message += (value+"\n");
+            _Message += (value+"\n");
         }
         public void Message_Clear()     //Очистить сообщения
         {

@@ -555,14 +555,12 @@ namespace BatteryARM
                                  LblPassportChannel = "Количество каналов";
                                  LblPassportRange = "Диапазон измерений";
                                  LblPassportUref = "Опорное напряжение";
-                                 // The Russian branch does not assign LblStateCool. After a switch
-                                 // to Russian, that label keeps the text from whichever language
-                                 // set it last.
                                  LblStateShield = "СОСТОЯНИЕ:";
                                  LblStateConnect = "Связь ПК с платой";
                                  LblStateSensor = "Датчик";
                                  LblStateMeas = "Измерение";
                                  LblStateTemp = "Нагрев";
+                                 LblStateCool = "Охлаждение";
                                  LblListing = "Листинг";
                                  BtnCleanText = "Очистить";
                                 break;

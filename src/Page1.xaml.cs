@@ -45,6 +45,7 @@ namespace BatteryARM
         public Page1()
         {
             InitializeComponent();
+            DataContext = ModelView;
             PortInit();
             TimerPort_Init();
             TimerConnect_Init();
