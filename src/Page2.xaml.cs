@@ -128,7 +128,7 @@ namespace BatteryARM
                 set
                 {
                     _Table_TypeGas = value;
-                    OnPropertyChanged("TableGradus");
+                    OnPropertyChanged("Table_TypeGas");
                 }
             }
             public string Table_Uop
@@ -530,9 +530,12 @@ namespace BatteryARM
         System.Windows.Threading.DispatcherTimer TimerShow = new System.Windows.Threading.DispatcherTimer();
 
 
+        private ModelView2 ModelView = new ModelView2();
+
         public Page2()
         {
             InitializeComponent();
+            DataContext = ModelView;
 
             // This captures the UI thread's context here, in the constructor, so that the
             // background loop can post back to the thread that owns the controls.
@@ -2194,10 +2197,12 @@ namespace BatteryARM
             // The button stays disabled for the whole export, so a second click cannot start a
             // parallel export.
             BtnGetExcel.IsEnabled = false;
+            ModelView.BtnGetFile_Enabled = false;
 
             // ExportExcel runs off the UI thread, so it must not touch page controls directly.
             await Task.Run(new Action(ExportExcel));
 
+            ModelView.BtnGetFile_Enabled = true;
             BtnGetExcel.IsEnabled = true;
         }
 

@@ -112,6 +112,8 @@ namespace BatteryARM.Tests
             Measure = new ModelView2();
             Help = new ModelView3();
             Settings = new ModelView4();
+            // ModelView2 gives its entry fields their first values on its own thread.
+            Board.Until(() => Measure.NumChannel != null);
         }
     }
 }
