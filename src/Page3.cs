@@ -14,12 +14,13 @@ namespace BatteryARM
     public partial class Page3 : Page
     {
         /// <summary>
-        /// Builds the page from Page3.xaml, which holds no controls, so the page shows nothing
-        /// until markup is added there.
+        /// Builds the page from Page3.xaml, which lists ModelView3's help text in the current
+        /// language.
         /// </summary>
         public Page3()
         {
             InitializeComponent();
+            DataContext = new ModelView3();
         }
     }
 }

@@ -12,6 +12,7 @@ namespace BatteryARM
         public Page4()
         {
             InitializeComponent();
+            DataContext = new ModelView4();
         }
 
         private void BtnWriteCoef_Click(object sender, RoutedEventArgs e)

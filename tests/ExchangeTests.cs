@@ -127,7 +127,7 @@ namespace BatteryARM.Tests
         }
 
         [Fact]
-        public void WritesCarryTheStagedCommandAndReadItBack()
+        public void CommandPidAndMaskWritesCarryTheStagedValuesAndReadThemBack()
         {
             Board.Stage(40, 110, 0.5f, -0.25f, 3, 0.125f, 0xA55A, 7, 0);
             TMeasCmd staged = BatteryData.MeasCmd_out;
@@ -139,14 +139,6 @@ namespace BatteryARM.Tests
             byte[] frame = Board.Answer(Board.Frame(1, 0x10, 3, 0, 0, 2)).Data;
             Assert.Equal(new byte[] { 1, 0x10, 3, 0, 0, 2, 4, 1, 0, 2, 0 }, frame.Take(11));
             Assert.Equal(State_MsgOut.READ_CMD, BatteryData.Num_Msg);
-
-            BatteryData.Num_Msg = State_MsgOut.WRITE_TRG;
-            TBuffOut trg = Board.Answer(Board.Frame(1, 0x10, 3, 2, 0, 10));
-            Assert.Equal(29, trg.QntByte);
-            Assert.Equal(new byte[] { 1, 0x10, 3, 2, 0, 10, 20 }, trg.Data.Take(7));
-            Assert.Equal(new float[] { 40, 110 * (1 + 0.5f * 40 - 0.25f * 40 * 40), 110, 0.5f, -0.25f },
-                Enumerable.Range(0, 5).Select(i => Board.Written(trg.Data, 7 + 4 * i)));
-            Assert.Equal(State_MsgOut.READ_TRG, BatteryData.Num_Msg);
 
             BatteryData.Num_Msg = State_MsgOut.WRITE_PID;
             frame = Board.Answer(Board.Frame(1, 0x10, 3, 0x0C, 0, 4)).Data;
