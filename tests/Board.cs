@@ -76,9 +76,12 @@ namespace BatteryARM.Tests
             view.Value_Mask1_new = msk1.ToString();
             view.Value_Mask2_new = msk2.ToString();
             view.Value_Mask3_new = msk3.ToString();
-            Xunit.Assert.True(Until(() => BatteryData.MeasCmd_out.t == t && BatteryData.MeasCmd_out.R0 == R0 && BatteryData.MeasCmd_out.A == A
-                && BatteryData.MeasCmd_out.B == B && BatteryData.MeasCmd_out.Kp == Kp && BatteryData.MeasCmd_out.Ki == Ki
-                && BatteryData.MeasCmd_out.msk1 == msk1 && BatteryData.MeasCmd_out.msk2 == msk2 && BatteryData.MeasCmd_out.msk3 == msk3));
+            Xunit.Assert.True(Until(() =>
+            {
+                TMeasCmd staged = BatteryData.MeasCmd_out;
+                return staged.t == t && staged.R0 == R0 && staged.A == A && staged.B == B && staged.Kp == Kp && staged.Ki == Ki
+                    && staged.msk1 == msk1 && staged.msk2 == msk2 && staged.msk3 == msk3;
+            }));
         }
 
         public static bool Until(Func<bool> done)
