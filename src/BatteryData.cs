@@ -51,7 +51,10 @@ namespace BatteryARM
         /// never cleared in this class.
         /// </summary>
         private static bool _PortAnswer;                      //Флаг ответа (есть/нет)
-        private static bool _PortFlagRcv;                      //Флаг запроса
+        /// <summary>
+        /// True while no receive cycle is pending, so the first tick of a session may send.
+        /// </summary>
+        private static bool _PortFlagRcv = true;               //Флаг запроса
         private static int _PortErr;                          //Код ошибки последнего запроса
         /// <summary>
         /// Shared write index for BufferOut_Get. It is reset at the start of every call.
@@ -338,12 +341,12 @@ namespace BatteryARM
                     Out.Data[++cnt] = 0x00;                //Количество переменных
                     Out.Data[++cnt] = 0x02;                //Количество переменных
                     Out.Data[++cnt] = 0x04;                //Количество переменных в байтах, 4
-                    // Each one-byte value fills the first byte of its register, and the second
-                    // byte is zero. The full frame is 13 bytes.
+                    // Each one-byte value fills the low (second) byte of its register, where
+                    // READ_CMD reads it, and the first byte is zero. The full frame is 13 bytes.
+                    Out.Data[++cnt] = 0x00;                   //Заполняем переменную
                     Out.Data[++cnt] = SendCMD.cmd;            //Заполняем переменную
                     Out.Data[++cnt] = 0x00;                   //Заполняем переменную
                     Out.Data[++cnt] = SendCMD.prepare;        //Заполняем переменную
-                    Out.Data[++cnt] = 0x00;                   //Заполняем переменную
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -357,14 +360,14 @@ namespace BatteryARM
                     Out.Data[++cnt] = 0x00;                //Количество переменных
                     Out.Data[++cnt] = 0x03;                //Количество переменных
                     Out.Data[++cnt] = 0x06;                //Количество переменных в байтах, 6
-                    // Each 16-bit mask is written low byte first. The data is 6 bytes for 3
-                    // registers, and the full frame is 15 bytes.
-                    Out.Data[++cnt] = (byte)(SendCMD.msk1 & 0xff);         //Заполняем переменную
+                    // Each 16-bit mask is written high byte first, as READ_TRG reads it. The data
+                    // is 6 bytes for 3 registers, and the full frame is 15 bytes.
                     Out.Data[++cnt] = (byte)(SendCMD.msk1 >> 8);           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(SendCMD.msk2 & 0xff);         //Заполняем переменную
+                    Out.Data[++cnt] = (byte)(SendCMD.msk1 & 0xff);         //Заполняем переменную
                     Out.Data[++cnt] = (byte)(SendCMD.msk2 >> 8);           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(SendCMD.msk3 & 0xff);         //Заполняем переменную
+                    Out.Data[++cnt] = (byte)(SendCMD.msk2 & 0xff);         //Заполняем переменную
                     Out.Data[++cnt] = (byte)(SendCMD.msk3 >> 8);           //Заполняем переменную
+                    Out.Data[++cnt] = (byte)(SendCMD.msk3 & 0xff);         //Заполняем переменную
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -688,28 +691,29 @@ namespace BatteryARM
                                 TMeasCmd tmp = MeasCmd_in;
                                 byte cnt = 2;      //Счетчик входящего потока
                                 byte[] ArrayToValue = new byte[4];   //Массив данных для float
-                                
+                                // The floats come as WRITE_TRG and WRITE_PID send them, the two
+                                // bytes of each 16-bit half swapped, so i ^ 1 puts them back.
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная Т
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.t = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная Rx
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.Rx = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная R0
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.R0 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная A
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.A = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная B
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.B = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная Kp
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.Kp = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - переменная Ki
-                                    ArrayToValue[i] = DataIn[++cnt];
+                                    ArrayToValue[i ^ 1] = DataIn[++cnt];
                                 tmp.Ki = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
 
                                 // Each mask is read high byte first.

@@ -208,8 +208,7 @@ namespace BatteryARM
                     // language has not changed.
                     switch (Service.Language_Get())
                     {
-                        // The Russian branch sets only HelpText. BtnWriteCoef keeps whatever text
-                        // it had before, and stays null if Russian is chosen from the start.
+                        // Each branch sets the help text and the save button caption.
                         case MenuLanguage.RU:
                             // Пояснения по работе с программой
                             HelpText = new List<String>
@@ -240,6 +239,7 @@ namespace BatteryARM
                                 "Для детализации протокола обмена между ПК и платой установите галочку 'Листинг'. ",
                                 "По окончании измерений закройте программу, удалите кабель USB."
                             };
+                            BtnWriteCoef = "Сохранить";
                             break;
                         case MenuLanguage.ENG:
                             // Пояснения по работе с программой
@@ -271,8 +271,6 @@ namespace BatteryARM
                                 "To detail the protocol of exchange between the PC and the board, check the 'Listing' box. ",
                                 "At the end of the measurements, close the program, remove the USB cable."
                             };
-                            // The English and German branches also set the save button caption,
-                            // together with the help text.
                             BtnWriteCoef = "Save";
                             break;
                         case MenuLanguage.GE:

@@ -80,8 +80,8 @@ namespace BatteryARM
                             PictureRU = "../Resource/RU.png";
                             PictureENG = "../Resource/ENG.png";
 
-                            BtnMainText = "MESSUNG";
-                            BtnDetalyText = "FEINHEIT";
+                            BtnMainText = "VERBINDUNG";
+                            BtnDetalyText = "MESSUNG";
                             BtnHelpText = "HILFE";
                             BtnAdjText = "EINSTELLUNG";
                             SignageText = "Elektronische Nase";

@@ -23,7 +23,11 @@ namespace BatteryARM
         /// Link watchdog: runs every 2 s from construction on, whether or not a port is open.
         /// </summary>
         private System.Windows.Threading.DispatcherTimer TimerConnect = new System.Windows.Threading.DispatcherTimer();
-        private string PortName;
+        /// <summary>
+        /// The port and its name are static, like BatteryData.PortState, so every Page1 instance
+        /// shows and closes the port that is open.
+        /// </summary>
+        private static string PortName;
         /// <summary>
         /// Static so the message log is shared by every Page1 instance.
         /// </summary>
@@ -35,7 +39,7 @@ namespace BatteryARM
         /// </summary>
         private static bool ListingState;
 
-        SerialPort PortCOM;
+        static SerialPort PortCOM;
         /// <summary>
         /// A read that fills all 300 bytes is treated as no valid reply below.
         /// </summary>
@@ -156,7 +160,7 @@ namespace BatteryARM
         }
         /// <summary>
         /// async void timer handler: the tick returns at the await, and ticks that fire while a
-        /// reply is pending send nothing, because PortFlagRcv stays false.
+        /// reply is pending send nothing and start no read, because PortFlagRcv stays false.
         /// </summary>
         private async void TimerPort_Event(object sender, EventArgs e)
         {
@@ -164,6 +168,9 @@ namespace BatteryARM
 
             if (BatteryData.PortState == true)
             {
+                // While the previous receive cycle is pending, the tick neither sends nor starts
+                // a second read on the port.
+                if (BatteryData.PortFlagRcv == false) return;
                 try
                 {
                     // A new request goes out only after the previous receive cycle has finished.

@@ -17,7 +17,7 @@ namespace BatteryARM
     /// </summary>
     public partial class Page2 : System.Windows.Controls.Page
     {
-        static MenuLanguage Language = MenuLanguage.RU;
+        MenuLanguage Language = MenuLanguage.RU;
         /// <summary>
         /// The lg Rx mode is static, so it is shared by every instance of the page. It affects the
         /// radar only.
@@ -1897,16 +1897,16 @@ namespace BatteryARM
         }
 
         /// <summary>
-        /// This is the worker loop. It builds the charts and clears the stored data once, then asks
-        /// the UI thread to refresh every 300 ms for as long as the process runs. It never exits
-        /// and has no stop condition.
+        /// This is the worker loop. It has the UI thread build the charts and clear the stored data
+        /// once, then asks it to refresh every 300 ms for as long as the process runs. It never
+        /// exits and has no stop condition.
         /// </summary>
         void Run2(object state)
         {
             SynchronizationContext mSynchronizationContext = state as SynchronizationContext;
 
-            InitChart();
-            InitTable();
+            // The charts belong to the UI thread, so they are built there and not on this one.
+            mSynchronizationContext.Send(s => { InitChart(); InitTable(); }, null);
 
             while (true)
             {

@@ -43,6 +43,18 @@ namespace BatteryARM.Tests
             return data.ToArray();
         }
 
+        /// <summary>Floats as the board's registers hold them: the 16-bit halves of the host's bytes swapped.</summary>
+        public static byte[] Held(params float[] values)
+        {
+            List<byte> data = new List<byte>();
+            foreach (float v in values)
+            {
+                byte[] b = BitConverter.GetBytes(v);
+                data.AddRange(new[] { b[1], b[0], b[3], b[2] });
+            }
+            return data.ToArray();
+        }
+
         /// <summary>One turn of the polling cycle: the request goes out, the reply comes in.</summary>
         public static TBuffOut Answer(byte[] reply)
         {

@@ -76,7 +76,7 @@ namespace BatteryARM.Tests
             // The same measurement number again: the settings and the command are read instead.
             Board.Answer(Board.Reply(meas));
             Assert.Equal(State_MsgOut.READ_TRG, BatteryData.Num_Msg);
-            byte[] trg = Board.Floats(7, i => 10 * (i + 1)).Concat(Board.Words(0xFFFF, 0x00FF, 0x0100)).ToArray();
+            byte[] trg = Board.Held(10, 20, 30, 40, 50, 60, 70).Concat(Board.Words(0xFFFF, 0x00FF, 0x0100)).ToArray();
             Board.Answer(Board.Reply(trg));
             Assert.Equal(State_MsgOut.READ_CMD, BatteryData.Num_Msg);
             TMeasCmd cmd = BatteryData.MeasCmd_in;
@@ -137,19 +137,28 @@ namespace BatteryARM.Tests
 
             BatteryData.Num_Msg = State_MsgOut.WRITE_CMD;
             byte[] frame = Board.Answer(Board.Frame(1, 0x10, 3, 0, 0, 2)).Data;
-            Assert.Equal(new byte[] { 1, 0x10, 3, 0, 0, 2, 4, 1, 0, 2, 0 }, frame.Take(11));
+            Assert.Equal(new byte[] { 1, 0x10, 3, 0, 0, 2, 4, 0, 1, 0, 2 }, frame.Take(11));
             Assert.Equal(State_MsgOut.READ_CMD, BatteryData.Num_Msg);
+            // The board keeps the written registers and reports them on the next read.
+            Board.Answer(Board.Reply(frame.Skip(7).Take(4).ToArray()));
+            Assert.Equal(new byte[] { 1, 2 }, new[] { BatteryData.MeasCmd_in.cmd, BatteryData.MeasCmd_in.prepare });
 
+            BatteryData.Num_Msg = State_MsgOut.WRITE_TRG;
+            byte[] trg = Board.Answer(Board.Frame(1, 0x10, 3, 2, 0, 10)).Data;
             BatteryData.Num_Msg = State_MsgOut.WRITE_PID;
-            frame = Board.Answer(Board.Frame(1, 0x10, 3, 0x0C, 0, 4)).Data;
-            Assert.Equal(new byte[] { 1, 0x10, 3, 0x0C, 0, 4, 8 }, frame.Take(7));
-            Assert.Equal(new float[] { 3, 0.125f }, new[] { Board.Written(frame, 7), Board.Written(frame, 11) });
+            byte[] pid = Board.Answer(Board.Frame(1, 0x10, 3, 0x0C, 0, 4)).Data;
+            Assert.Equal(new byte[] { 1, 0x10, 3, 0x0C, 0, 4, 8 }, pid.Take(7));
+            Assert.Equal(new float[] { 3, 0.125f }, new[] { Board.Written(pid, 7), Board.Written(pid, 11) });
+            BatteryData.Num_Msg = State_MsgOut.WRITE_MSK;
+            byte[] msk = Board.Answer(Board.Frame(1, 0x10, 3, 0x10, 0, 3)).Data;
+            Assert.Equal(new byte[] { 1, 0x10, 3, 0x10, 0, 3, 6, 0xA5, 0x5A, 0, 7, 0, 0 }, msk.Take(13));
             Assert.Equal(State_MsgOut.READ_TRG, BatteryData.Num_Msg);
 
-            BatteryData.Num_Msg = State_MsgOut.WRITE_MSK;
-            frame = Board.Answer(Board.Frame(1, 0x10, 3, 0x10, 0, 3)).Data;
-            Assert.Equal(new byte[] { 1, 0x10, 3, 0x10, 0, 3, 6, 0x5A, 0xA5, 7, 0, 0, 0 }, frame.Take(13));
-            Assert.Equal(State_MsgOut.READ_TRG, BatteryData.Num_Msg);
+            Board.Answer(Board.Reply(trg.Skip(7).Take(20).Concat(pid.Skip(7).Take(8)).Concat(msk.Skip(7).Take(6)).ToArray()));
+            TMeasCmd read = BatteryData.MeasCmd_in;
+            Assert.Equal(new[] { staged.t, staged.Rx, staged.R0, staged.A, staged.B, staged.Kp, staged.Ki },
+                new[] { read.t, read.Rx, read.R0, read.A, read.B, read.Kp, read.Ki });
+            Assert.Equal(new ushort[] { 0xA55A, 7, 0 }, new[] { read.msk1, read.msk2, read.msk3 });
         }
     }
 }

@@ -25,7 +25,7 @@ namespace BatteryARM.Tests
             Assert.Equal(State_MsgOut.READ_TRG, BatteryData.Num_Msg);
 
             float[] reported = { 50, Rx, 100, 0.0039f, -0.0000006f, 2, 0.5f };
-            Board.Answer(Board.Reply(Board.Floats(7, i => reported[i]).Concat(Board.Words(65535, 255, 0)).ToArray()));
+            Board.Answer(Board.Reply(Board.Held(reported).Concat(Board.Words(65535, 255, 0)).ToArray()));
             Board.Connected(true);
             try
             {
@@ -78,6 +78,7 @@ namespace BatteryARM.Tests
 
             flags.Language_Set(MenuLanguage.GE);
             Assert.True(Board.Until(() => main.Titlesoft == "Elektronische Nase - 1.08" && main.BtnHelpText == "HILFE"
+                && main.BtnMainText == "VERBINDUNG" && main.BtnDetalyText == "MESSUNG"
                 && main.PictureGE == "../Resource/GE_set.png" && main.PictureRU == "../Resource/RU.png"
                 && help.HelpText?[0] == "Schließen Sie die Karte über ein USB-A-B-Kabel an den PC an."));
 
