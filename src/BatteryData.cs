@@ -165,11 +165,9 @@ namespace BatteryARM
         {
             TBuffOut Out = new TBuffOut();    //Массив данных выхода
             Out.Data = new byte[SIZE_BUFF];
-            TMeasCmd SendCMD = new TMeasCmd();
-            byte[] arr = new byte[4];
-            // Taken once here, so the WRITE_CMD and WRITE_MSK cases also send the values from
-            // MeasCmd_out.
-            SendCMD = MeasCmd_out;
+            // Taken once here, so every write case sends the values from MeasCmd_out.
+            TMeasCmd SendCMD = MeasCmd_out;
+            byte[] arr;
             Out.QntByte = 0;    //Количество байт равняется нулю
             cnt = 0;        //Счетчик
             qnt = 0;        //Считаем количество байт для подсчета контрольной суммы   
@@ -264,7 +262,6 @@ namespace BatteryARM
                     Out.QntByte = cnt + 1;
                     break;
                 case State_MsgOut.WRITE_TRG:   //Запись аварии
-                    SendCMD = MeasCmd_out;
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
                     Out.Data[++cnt] = 0x10;                        //Номер функции
                     Out.Data[++cnt] = 0x03;                //Адрес переменной
@@ -278,37 +275,36 @@ namespace BatteryARM
                     // [1],[0],[3],[2] sends each 16-bit half high byte first, with the low half of
                     // the float first.
                     arr = BitConverter.GetBytes(SendCMD.t);      //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     arr = BitConverter.GetBytes(SendCMD.Rx);     //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     arr = BitConverter.GetBytes(SendCMD.R0);     //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     arr = BitConverter.GetBytes(SendCMD.A);      //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     arr = BitConverter.GetBytes(SendCMD.B);      //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
                     Out.QntByte = cnt + 1;
                     break;
                 case State_MsgOut.WRITE_PID:   //Запись PID
-                    SendCMD = MeasCmd_out;
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
                     Out.Data[++cnt] = 0x10;                        //Номер функции
                     Out.Data[++cnt] = 0x03;                //Адрес переменной
@@ -319,15 +315,15 @@ namespace BatteryARM
                     // bytes.
                     Out.Data[++cnt] = 0x08;                //Количество переменных в байтах, 8
                     arr = BitConverter.GetBytes(SendCMD.Kp);     //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     arr = BitConverter.GetBytes(SendCMD.Ki);     //Получаем из float в byte[]
-                    Out.Data[++cnt] = (byte)arr[1];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[0]);         //Заполняем переменную
-                    Out.Data[++cnt] = (byte)arr[3];           //Заполняем переменную
-                    Out.Data[++cnt] = (byte)(arr[2]);         //Заполняем переменную
+                    Out.Data[++cnt] = arr[1];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[0];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[3];                 //Заполняем переменную
+                    Out.Data[++cnt] = arr[2];                 //Заполняем переменную
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -396,7 +392,6 @@ namespace BatteryARM
                             // repeats.
                             if (DataIn[1] == 0x03)    //Если все в порядке
                             {
-                                float value = 0;   //Получение значения float
                                 byte[] ArrayToValue = new byte[4];   //Массив данных для float
                                 // Starts at 2 and is pre-incremented, so the first data byte read
                                 // is DataIn[3], after the address, function and byte count.
@@ -419,83 +414,64 @@ namespace BatteryARM
                                 // assignment run once, after 4 bytes are gathered.
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                    // Bytes are converted in the order received, without the word
-                                    // swap used on the write side, so the result follows the host
-                                    // byte order of BitConverter.
-                                    value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                    CurParam.Chip_R1 = value;
+                                // Bytes are converted in the order received, without the word
+                                // swap used on the write side, so the result follows the host
+                                // byte order of BitConverter.
+                                CurParam.Chip_R1 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                    value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                    CurParam.Chip_R2 = value;
+                                CurParam.Chip_R2 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                    value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                    CurParam.Chip_R3 = value;
+                                CurParam.Chip_R3 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                    value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                    CurParam.Chip_R4 = value;
+                                CurParam.Chip_R4 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R5 = value;
+                                CurParam.Chip_R5 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R6 = value;
+                                CurParam.Chip_R6 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R7 = value;
+                                CurParam.Chip_R7 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R8 = value;
+                                CurParam.Chip_R8 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R9 = value;
+                                CurParam.Chip_R9 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R10 = value;
+                                CurParam.Chip_R10 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R11 = value;
+                                CurParam.Chip_R11 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R12 = value;
+                                CurParam.Chip_R12 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R13 = value;
+                                CurParam.Chip_R13 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R14 = value;
+                                CurParam.Chip_R14 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R15 = value;
+                                CurParam.Chip_R15 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R16 = value;
+                                CurParam.Chip_R16 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R17 = value;
+                                CurParam.Chip_R17 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R18 = value;
+                                CurParam.Chip_R18 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R19 = value;
+                                CurParam.Chip_R19 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
 
                                 // The second block continues with channel R20, so READ_R2 has to
                                 // follow directly.
@@ -506,87 +482,67 @@ namespace BatteryARM
                             if (DataIn[1] == 0x03)    //Если все в порядке
                             {
                                 Num_Msg = State_MsgOut.READ_MEAS;
-                                float value = 0;   //Получение значения float
                                 byte[] ArrayToValue = new byte[4];   //Массив данных для float
                                 // The second reply's data also starts at DataIn[3], and its first
                                 // float is R20.
                                 byte cnt = 2;      //Счетчик входящего потока
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R20 = value;
+                                CurParam.Chip_R20 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R21 = value;
+                                CurParam.Chip_R21 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R22 = value;
+                                CurParam.Chip_R22 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R23 = value;
+                                CurParam.Chip_R23 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R24 = value;
+                                CurParam.Chip_R24 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R25 = value;
+                                CurParam.Chip_R25 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R26 = value;
+                                CurParam.Chip_R26 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R27 = value;
+                                CurParam.Chip_R27 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R28 = value;
+                                CurParam.Chip_R28 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R29 = value;
+                                CurParam.Chip_R29 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R30 = value;
+                                CurParam.Chip_R30 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R31 = value;
+                                CurParam.Chip_R31 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R32 = value;
+                                CurParam.Chip_R32 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R33 = value;
+                                CurParam.Chip_R33 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R34 = value;
+                                CurParam.Chip_R34 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R35 = value;
+                                CurParam.Chip_R35 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R36 = value;
+                                CurParam.Chip_R36 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R37 = value;
+                                CurParam.Chip_R37 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 for (int i = 0; i < 4; i++)  //Первые 4 байта - сопротивления 1 группы
                                     ArrayToValue[i] = DataIn[++cnt];
-                                value = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
-                                CurParam.Chip_R38 = value;
+                                CurParam.Chip_R38 = System.BitConverter.ToSingle(ArrayToValue, 0);    //Заполнили данные
                                 // The record is stored only after both blocks parse. A READ_R2
                                 // reply that fails leaves it unstored, and READ_R2 is requested
                                 // again.
