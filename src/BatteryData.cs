@@ -175,11 +175,11 @@ namespace BatteryARM
             {
                 case State_MsgOut.READ_NAME:
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x01;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x0A;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.NAME >> 8);     //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.NAME & 0xff);   //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.NAME >> 8);       //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.NAME;                   //Количество переменных
                     // For the six-byte read requests qnt is 6, the CRC covers bytes 0..5, and
                     // QntByte ends at 8.
                     qnt = cnt+1;                     //Считаем сколько пришло
@@ -191,11 +191,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.READ_VERS:
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x02;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x08;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.VERS >> 8);     //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.VERS & 0xff);   //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.VERS >> 8);       //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.VERS;                   //Количество переменных
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -203,11 +203,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.READ_MEAS:
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
-                    Out.Data[++cnt] = 0x01;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x08;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.MEAS >> 8);     //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.MEAS & 0xff);   //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.MEAS >> 8);       //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.MEAS;                   //Количество переменных
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -215,11 +215,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.READ_R:       //Чтение значений газа
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
-                    Out.Data[++cnt] = 0x30;                //Адрес переменной 48
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x30;                //Количество переменных - 48
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.R >> 8);        //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.R & 0xff);      //Адрес переменной 48
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.R >> 8);          //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.R;                      //Количество переменных - 48
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -227,11 +227,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.READ_R2:       //Чтение значений газа
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
-                    Out.Data[++cnt] = 0x56;                //Адрес переменной - 86
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x30;                //Количество переменных - 48
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.R2 >> 8);       //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.R2 & 0xff);     //Адрес переменной - 86
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.R2 >> 8);         //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.R2;                     //Количество переменных - 48
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -239,11 +239,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.READ_TRG:    //Чтение аварии
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x03;                //Адрес переменной
-                    Out.Data[++cnt] = 0x02;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x11;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.TRG >> 8);      //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.TRG & 0xff);    //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.TRG >> 8);        //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.TRG;                    //Количество переменных
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -251,11 +251,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.READ_CMD:    //Чтение команды
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x03;                        //Номер функции
-                    Out.Data[++cnt] = 0x03;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x02;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.READ_HOLD;             //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.CMD >> 8);      //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.CMD & 0xff);    //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Read_Qnt.CMD >> 8);        //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Read_Qnt.CMD;                    //Количество переменных
                     qnt = cnt + 1;                     //Считаем сколько пришло
                     Out.Data[++cnt] = (byte)GetCRC.CRC16(Out.Data, (ushort)(qnt)); //Crc код
                     Out.Data[++cnt] = (byte)(GetCRC.CRC16(Out.Data, (ushort)(qnt)) >> 8); //Crc код, старший
@@ -263,11 +263,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.WRITE_TRG:   //Запись аварии
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x10;                        //Номер функции
-                    Out.Data[++cnt] = 0x03;                //Адрес переменной
-                    Out.Data[++cnt] = 0x02;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x0A;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.WRITE_HOLD;            //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.TRG >> 8);      //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.TRG & 0xff);    //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Write_Qnt.TRG >> 8);       //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Write_Qnt.TRG;                   //Количество переменных
                     // 5 floats × 4 bytes = 20, which matches the 0x0A registers declared above.
                     // The full frame is 29 bytes.
                     Out.Data[++cnt] = 0x14;                //Количество переменных в байтах, 20
@@ -306,11 +306,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.WRITE_PID:   //Запись PID
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x10;                        //Номер функции
-                    Out.Data[++cnt] = 0x03;                //Адрес переменной
-                    Out.Data[++cnt] = 0x0C;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x04;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.WRITE_HOLD;            //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.PID >> 8);      //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.PID & 0xff);    //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Write_Qnt.PID >> 8);       //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Write_Qnt.PID;                   //Количество переменных
                     // 2 floats × 4 bytes = 8, which matches 0x04 registers. The full frame is 17
                     // bytes.
                     Out.Data[++cnt] = 0x08;                //Количество переменных в байтах, 8
@@ -331,9 +331,9 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.WRITE_CMD:   //Запись CMD
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x10;                        //Номер функции
-                    Out.Data[++cnt] = 0x03;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Адрес переменной
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.WRITE_HOLD;            //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.CMD >> 8);      //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.CMD & 0xff);    //Адрес переменной
                     Out.Data[++cnt] = 0x00;                //Количество переменных
                     Out.Data[++cnt] = 0x02;                //Количество переменных
                     Out.Data[++cnt] = 0x04;                //Количество переменных в байтах, 4
@@ -350,11 +350,11 @@ namespace BatteryARM
                     break;
                 case State_MsgOut.WRITE_MSK:   //Запись Маски
                     Out.Data[cnt] = (byte)ADR_DEVICE;   //Шлем адрес устройства
-                    Out.Data[++cnt] = 0x10;                        //Номер функции
-                    Out.Data[++cnt] = 0x03;                //Адрес переменной
-                    Out.Data[++cnt] = 0x10;                //Адрес переменной
-                    Out.Data[++cnt] = 0x00;                //Количество переменных
-                    Out.Data[++cnt] = 0x03;                //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Type_func.WRITE_HOLD;            //Номер функции
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.MSK >> 8);      //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Reg_Device.MSK & 0xff);    //Адрес переменной
+                    Out.Data[++cnt] = (byte)((int)Mdb_Write_Qnt.MSK >> 8);       //Количество переменных
+                    Out.Data[++cnt] = (byte)Mdb_Write_Qnt.MSK;                   //Количество переменных
                     Out.Data[++cnt] = 0x06;                //Количество переменных в байтах, 6
                     // Each 16-bit mask is written high byte first, as READ_TRG reads it. The data
                     // is 6 bytes for 3 registers, and the full frame is 15 bytes.
@@ -390,7 +390,7 @@ namespace BatteryARM
                             // If the function byte is not 0x03 (for example a device error reply),
                             // nothing is parsed and Num_Msg stays the same, so the request
                             // repeats.
-                            if (DataIn[1] == 0x03)    //Если все в порядке
+                            if (DataIn[1] == (byte)Mdb_Type_func.READ_HOLD)    //Если все в порядке
                             {
                                 byte[] ArrayToValue = new byte[4];   //Массив данных для float
                                 // Starts at 2 and is pre-incremented, so the first data byte read
@@ -479,7 +479,7 @@ namespace BatteryARM
                             }
                             break;
                         case State_MsgOut.READ_R2:     //Чтение  параметров газов ч.2
-                            if (DataIn[1] == 0x03)    //Если все в порядке
+                            if (DataIn[1] == (byte)Mdb_Type_func.READ_HOLD)    //Если все в порядке
                             {
                                 Num_Msg = State_MsgOut.READ_MEAS;
                                 byte[] ArrayToValue = new byte[4];   //Массив данных для float
@@ -551,7 +551,7 @@ namespace BatteryARM
                             }
                             break;
                         case State_MsgOut.READ_MEAS:     //Чтение  информации о измерении
-                            if(DataIn[1] == 0x03)    //Если все в порядке
+                            if(DataIn[1] == (byte)Mdb_Type_func.READ_HOLD)    //Если все в порядке
                             {
                                 double value = 0;   //Получение значения double
                                 // The measurement number is in bytes 3–4, high byte first. A new,
@@ -608,7 +608,7 @@ namespace BatteryARM
                             }
                             break;
                         case State_MsgOut.READ_NAME:     //Название изделия
-                            if (DataIn[1] == 0x03)    //Если все в порядке
+                            if (DataIn[1] == (byte)Mdb_Type_func.READ_HOLD)    //Если все в порядке
                             {
                                 // The parameters are read, changed and written back to
                                 // GeneralParam as a whole. Setting fields on the property directly
@@ -627,7 +627,7 @@ namespace BatteryARM
                             }
                             break;
                         case State_MsgOut.READ_VERS:     //Версия изделия
-                            if (DataIn[1] == 0x03)       //Если все в порядке
+                            if (DataIn[1] == (byte)Mdb_Type_func.READ_HOLD)       //Если все в порядке
                             {
                                 TGeneralParam tmp = GeneralParam;
                                 // Assembled from bytes 3–4, 5–6 and 7–10, joined with "-". The
@@ -642,7 +642,7 @@ namespace BatteryARM
                         case State_MsgOut.READ_TRG:     //Чтение данных с аварии
                             // 0x22 = 34 data bytes: 7 floats (28) plus 3 masks (6). A reply of any
                             // other length is ignored.
-                            if ((DataIn[1] == 0x03)&&(DataIn[2] == 0x22)) //Если все в порядке
+                            if ((DataIn[1] == (byte)Mdb_Type_func.READ_HOLD)&&(DataIn[2] == 0x22)) //Если все в порядке
                             {
                                 TMeasCmd tmp = MeasCmd_in;
                                 byte cnt = 2;      //Счетчик входящего потока
@@ -688,7 +688,7 @@ namespace BatteryARM
                         case State_MsgOut.READ_CMD:     //Чтение данных с команд
                             // Expects 4 data bytes, or two registers. Only the second byte of each
                             // register is kept.
-                            if ((DataIn[1] == 0x03) && (DataIn[2] == 0x04)) //Если все в порядке
+                            if ((DataIn[1] == (byte)Mdb_Type_func.READ_HOLD) && (DataIn[2] == 0x04)) //Если все в порядке
                             {
                                 TMeasCmd tmp = MeasCmd_in;
                                 tmp.cmd = DataIn[4];
