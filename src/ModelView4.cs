@@ -272,9 +272,6 @@ namespace BatteryARM
                                 Lbl_Current = "Текущие:";
                                 Lbl_New = "Новые:";
                                 Lbl_Head_Mask = "МАСКА ИЗМЕРЕНИЙ";
-                                // These repeat the assignments two lines above and change nothing.
-                                Lbl_Current = "Текущие:";
-                                Lbl_New = "Новые:";
                                 break;
 
                             case MenuLanguage.ENG:
