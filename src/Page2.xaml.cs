@@ -551,14 +551,14 @@ namespace BatteryARM
         /// The radar arrays are fields, not locals, so that UpdateUI2 can rebind the last selected
         /// row's values when new data arrives.
         /// </summary>
-        string[] axisX_Radar = new string[38];
-        double[] axisY_Radar = new double[38];
+        string[] axisX_Radar = new string[BatteryData.QNT_SENSER];
+        double[] axisY_Radar = new double[BatteryData.QNT_SENSER];
 
         /// <summary>
         /// There is one flag per channel, where index n − 1 stands for Rn. It is static, so it is
         /// shared by every instance of the page.
         /// </summary>
-        private static Boolean[] Show_R = new Boolean[38];
+        private static Boolean[] Show_R = new Boolean[BatteryData.QNT_SENSER];
         int Shift_Chart_T = 0;
         /// <summary>
         /// Point_Chart_T is the width of the temperature pan window. Shift_Chart_T is its first
@@ -575,7 +575,7 @@ namespace BatteryARM
         {
             // Show_R is static, so this also resets channel visibility for any other instance of
             // the page.
-            for (int j = 0; j < 38; j++)
+            for (int j = 0; j < BatteryData.QNT_SENSER; j++)
                 Show_R[j] = true;
 
             // A count of 0 makes the first UpdateUI2 treat empty data as a change and draw the
@@ -662,7 +662,7 @@ namespace BatteryARM
 
             // Series names run "Series1" to "Series38", matching ShowGraf_R1 to ShowGraf_R38 and
             // Show_R[0] to Show_R[37].
-            for (int n = 1; n <= 38; n++)
+            for (int n = 1; n <= BatteryData.QNT_SENSER; n++)
             {
                 Chart_R.Series.Add(new System.Windows.Forms.DataVisualization.Charting.Series("Series" + n.ToString()));
                 Chart_R.Series["Series" + n.ToString()].ChartArea = "Areas_R";
@@ -731,10 +731,9 @@ namespace BatteryARM
                 string[] axisX = new string[QNT_MEAS_NOP];
                 double[] axisY = new double[QNT_MEAS_NOP];
 
-                myTime = System.DateTime.Parse("00:00:00");
                 for (int i = 0; i < QNT_MEAS_NOP; i++)
                 {
-                    myTime = myTime.AddSeconds(Convert.ToDouble(1));
+                    myTime = myTime.AddSeconds(1);
                     axisX[i] = myTime.ToString("HH:mm:ss");
                     axisY[i] = 0;
                 }
@@ -768,7 +767,7 @@ namespace BatteryARM
                     // leading space included. A Date shorter than 19 characters throws, and the
                     // catch leaves this series as it was.
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R1);
+                    axisY[i] = MeasParam.Chip_R1;
                 }
                 // The points are rebound only while the channel is shown. A hidden channel keeps
                 // its old points, so it is redrawn on the next call after it is shown again.
@@ -801,7 +800,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R2);
+                    axisY[i] = MeasParam.Chip_R2;
                 }
                 if (Show_R[1])
                 {
@@ -831,7 +830,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R3);
+                    axisY[i] = MeasParam.Chip_R3;
                 }
                 if (Show_R[2])
                 {
@@ -861,7 +860,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R4);
+                    axisY[i] = MeasParam.Chip_R4;
                 }
                 if (Show_R[3])
                 {
@@ -891,7 +890,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R5);
+                    axisY[i] = MeasParam.Chip_R5;
                 }
                 if (Show_R[4])
                 {
@@ -921,7 +920,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R6);
+                    axisY[i] = MeasParam.Chip_R6;
                 }
                 if (Show_R[5])
                 {
@@ -951,7 +950,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R7);
+                    axisY[i] = MeasParam.Chip_R7;
                 }
                 if (Show_R[6])
                 {
@@ -981,7 +980,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R8);
+                    axisY[i] = MeasParam.Chip_R8;
                 }
                 if (Show_R[7])
                 {
@@ -1011,7 +1010,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R9);
+                    axisY[i] = MeasParam.Chip_R9;
                 }
                 if (Show_R[8])
                 {
@@ -1041,7 +1040,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R10);
+                    axisY[i] = MeasParam.Chip_R10;
                 }
                 if (Show_R[9])
                 {
@@ -1071,7 +1070,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R11);
+                    axisY[i] = MeasParam.Chip_R11;
                 }
                 if (Show_R[10])
                 {
@@ -1101,7 +1100,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R12);
+                    axisY[i] = MeasParam.Chip_R12;
                 }
                 if (Show_R[11])
                 {
@@ -1131,7 +1130,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R13);
+                    axisY[i] = MeasParam.Chip_R13;
                 }
                 if (Show_R[12])
                 {
@@ -1161,7 +1160,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R14);
+                    axisY[i] = MeasParam.Chip_R14;
                 }
                 if (Show_R[13])
                 {
@@ -1191,7 +1190,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R15);
+                    axisY[i] = MeasParam.Chip_R15;
                 }
                 if (Show_R[14])
                 {
@@ -1221,7 +1220,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R16);
+                    axisY[i] = MeasParam.Chip_R16;
                 }
                 if (Show_R[15])
                 {
@@ -1251,7 +1250,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R17);
+                    axisY[i] = MeasParam.Chip_R17;
                 }
                 if (Show_R[16])
                 {
@@ -1281,7 +1280,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R18);
+                    axisY[i] = MeasParam.Chip_R18;
                 }
                 if (Show_R[17])
                 {
@@ -1311,7 +1310,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R19);
+                    axisY[i] = MeasParam.Chip_R19;
                 }
                 if (Show_R[18])
                 {
@@ -1341,7 +1340,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R20);
+                    axisY[i] = MeasParam.Chip_R20;
                 }
                 if (Show_R[19])
                 {
@@ -1371,7 +1370,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R21);
+                    axisY[i] = MeasParam.Chip_R21;
                 }
                 if (Show_R[20])
                 {
@@ -1401,7 +1400,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R22);
+                    axisY[i] = MeasParam.Chip_R22;
                 }
                 if (Show_R[21])
                 {
@@ -1431,7 +1430,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R23);
+                    axisY[i] = MeasParam.Chip_R23;
                 }
                 if (Show_R[22])
                 {
@@ -1461,7 +1460,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R24);
+                    axisY[i] = MeasParam.Chip_R24;
                 }
                 if (Show_R[23])
                 {
@@ -1491,7 +1490,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R25);
+                    axisY[i] = MeasParam.Chip_R25;
                 }
                 if (Show_R[24])
                 {
@@ -1521,7 +1520,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R26);
+                    axisY[i] = MeasParam.Chip_R26;
                 }
                 if (Show_R[25])
                 {
@@ -1551,7 +1550,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R27);
+                    axisY[i] = MeasParam.Chip_R27;
                 }
                 if (Show_R[26])
                 {
@@ -1581,7 +1580,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R28);
+                    axisY[i] = MeasParam.Chip_R28;
                 }
                 if (Show_R[27])
                 {
@@ -1611,7 +1610,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R29);
+                    axisY[i] = MeasParam.Chip_R29;
                 }
                 if (Show_R[28])
                 {
@@ -1641,7 +1640,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R30);
+                    axisY[i] = MeasParam.Chip_R30;
                 }
                 if (Show_R[29])
                 {
@@ -1671,7 +1670,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R31);
+                    axisY[i] = MeasParam.Chip_R31;
                 }
                 if (Show_R[30])
                 {
@@ -1701,7 +1700,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R32);
+                    axisY[i] = MeasParam.Chip_R32;
                 }
                 if (Show_R[31])
                 {
@@ -1731,7 +1730,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R33);
+                    axisY[i] = MeasParam.Chip_R33;
                 }
                 if (Show_R[32])
                 {
@@ -1761,7 +1760,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R34);
+                    axisY[i] = MeasParam.Chip_R34;
                 }
                 if (Show_R[33])
                 {
@@ -1791,7 +1790,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R35);
+                    axisY[i] = MeasParam.Chip_R35;
                 }
                 if (Show_R[34])
                 {
@@ -1821,7 +1820,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R36);
+                    axisY[i] = MeasParam.Chip_R36;
                 }
                 if (Show_R[35])
                 {
@@ -1851,7 +1850,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R37);
+                    axisY[i] = MeasParam.Chip_R37;
                 }
                 if (Show_R[36])
                 {
@@ -1881,7 +1880,7 @@ namespace BatteryARM
                     TMeasParam MeasParam = BatteryData.MeasParam_Get(i);
 
                     axisX[i] = MeasParam.Date.Substring(10, 9);
-                    axisY[i] = Convert.ToDouble(MeasParam.Chip_R38);
+                    axisY[i] = MeasParam.Chip_R38;
                 }
                 if (Show_R[37])
                 {
@@ -2145,7 +2144,7 @@ namespace BatteryARM
             {
                 // With no data, each radar spoke gets a small nonzero value of 0.1 against a fixed
                 // maximum of 100000. This keeps the radar drawable while it is empty.
-                for (int i = 0; i < 38; i++)
+                for (int i = 0; i < BatteryData.QNT_SENSER; i++)
                 {
                     axisX_Radar[i] = (i + 1).ToString();
                     axisY_Radar[i] = 0.1;
@@ -2165,10 +2164,9 @@ namespace BatteryARM
                 // series have something to bind while empty.
                 string[] axisX = new string[1];
                 double[] axisY = new double[1];
-                myTime = System.DateTime.Parse("00:00:00");
                 for (int i = 0; i < 1; i++)
                 {
-                    myTime = myTime.AddSeconds(Convert.ToDouble(1));
+                    myTime = myTime.AddSeconds(1);
                     axisX[i] = myTime.ToString("HH:mm:ss");
                     axisY[i] = 0;
                 }
@@ -2182,11 +2180,11 @@ namespace BatteryARM
             {
                 // The Series_nop baseline is shown only when every channel is hidden, so the chart
                 // is never left with no series at all.
-                Boolean Case_true_all = false;
-                for (int i = 0; i < 38; i++)
-                    if (Show_R[i]) Case_true_all = true;
+                Boolean Any_R_shown = false;
+                for (int i = 0; i < BatteryData.QNT_SENSER; i++)
+                    if (Show_R[i]) Any_R_shown = true;
 
-                if (!Case_true_all)   Chart_R.Series["Series_nop"].Enabled = true;
+                if (!Any_R_shown)   Chart_R.Series["Series_nop"].Enabled = true;
                 else Chart_R.Series["Series_nop"].Enabled = false;
             }
         }
@@ -2256,7 +2254,7 @@ namespace BatteryARM
             Random rnd = new Random();
             await Task.Run(() =>
             {
-                if (BatteryData.MeasQnt + 5 < 100000)
+                if (BatteryData.MeasQnt + 5 < BatteryData.MAX_QNT_MEAS)
                 {
                     for (int j = 0; j < 5; j++)
                     {
@@ -2277,7 +2275,6 @@ namespace BatteryARM
 
                         Param.Chip_Uref = "3.0";
 
-                        Param.TypeGas = BatteryData.GeneralParam.TypeGas;
                         GetDouble = rnd.NextDouble();
                         // The simulated temperatures fall in [89.5, 90.5). Rh1 falls in [7.7, 8.7)
                         // and Rh2 in [7.6, 8.6).
@@ -2416,7 +2413,7 @@ namespace BatteryARM
                     // NaN clears any fixed maximum so the radar rescales to the selected row. The
                     // empty-data branch of UpdateUI2 fixes it at 100000.
                     ChartRadar.ChartAreas["Areas_Radar"].AxisY.Maximum = Double.NaN;
-                    for (int j = 0; j < 38; j++)
+                    for (int j = 0; j < BatteryData.QNT_SENSER; j++)
                     {
                         axisX_Radar[j] = (j + 1).ToString();
 
@@ -2699,47 +2696,47 @@ namespace BatteryARM
         /// </summary>
         private void CheckBox_R_All_Click(object sender, RoutedEventArgs e)
         {
-            for (int i = 0; i < 38; i++)
+            for (int i = 0; i < BatteryData.QNT_SENSER; i++)
                 Show_R[i] = (bool)CheckBox_R_All.IsChecked;
 
-            CheckBox_R1.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R2.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R3.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R4.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R5.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R6.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R7.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R8.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R9.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R10.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R11.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R12.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R13.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R14.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R15.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R16.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R17.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R18.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R19.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R20.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R21.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R22.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R23.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R24.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R25.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R26.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R27.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R28.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R29.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R30.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R31.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R32.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R33.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R34.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R35.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R36.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R37.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
-            CheckBox_R38.IsChecked = (Boolean?)CheckBox_R_All.IsChecked;
+            CheckBox_R1.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R2.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R3.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R4.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R5.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R6.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R7.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R8.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R9.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R10.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R11.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R12.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R13.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R14.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R15.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R16.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R17.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R18.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R19.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R20.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R21.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R22.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R23.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R24.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R25.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R26.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R27.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R28.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R29.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R30.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R31.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R32.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R33.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R34.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R35.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R36.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R37.IsChecked = CheckBox_R_All.IsChecked;
+            CheckBox_R38.IsChecked = CheckBox_R_All.IsChecked;
 
             // Every channel is redrawn once so that the new visibility takes effect immediately
             // rather than on the next change in count.
